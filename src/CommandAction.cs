@@ -7,22 +7,46 @@ public enum CommandAction
     : int
 {
     // for ImportInfo
-    OpenDentalProject,
     /// <summary>
-    /// Members take consecutive ints from 0 in declaration order, so inserting one renumbers all
-    /// the values after it.
+    /// Open the DentalProject with the default editor
     /// </summary>
-    OpenDentalProjectInExplorer,
-    OpenOriginProjectInExplorer, // SylaNex / Straumann only
-    RemoveProject,
+    OpenDentalProject = 0,
+    /// <summary>
+    /// Open the DentalProject in Windows Explorer
+    /// </summary>
+    OpenDentalProjectInExplorer = 1,
+    /// <summary>
+    /// Open the folder the project was imported from in Windows Explorer. Values are fixed
+    /// explicitly, so renumbering changes what stored or passed integers mean.
+    /// </summary>
+    OpenOriginProjectInExplorer = 2, // SylaNex / Straumann only
+    /// <summary>
+    /// Call remove command when user has chosen to remove the project
+    /// </summary>
+    RemoveProject = 3,
 
     // overriding a conflict
-    OverrideProject,
-    KeepProject,
-    ResolveConflict,
+    /// <summary>
+    /// Call override command when user has chosen to overwrite existing project with new one
+    /// </summary>
+    OverrideProject = 4,
+    /// <summary>
+    /// Call close column command when he close the new column
+    /// </summary>
+    KeepProject = 5,
+    /// <summary>
+    /// Resolve the conflict between the imported project and the existing one.
+    /// </summary>
+    ResolveConflict = 6,
 
     // import errors 
-    ShowChanges,
-    ShowErrors,
-    DeleteProjectImportTriggerFile
+    /// <summary>
+    /// Show the changes brought by the import.
+    /// </summary>
+    ShowChanges = 7,
+    /// <summary>
+    /// Show the errors raised during the import.
+    /// </summary>
+    ShowErrors = 8,
+    DeleteProjectImportTriggerFile = 9
 }

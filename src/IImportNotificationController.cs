@@ -40,6 +40,10 @@ public interface IImportNotificationController
     /// Gets or sets the importer controller of the loaded WPC.
     /// </summary>
     ITreatmentPresenter? Controller { get; set; }
+
+    /// <summary>
+    /// Gets the plugin name that is used for scanning, e.g. CefaImport.
+    /// </summary>
     string ScanImportName { get; }
 
     /// <summary>

@@ -13,35 +13,35 @@ public enum ImportState
     /// <summary>
     /// Import completed without errors or conflicts.
     /// </summary>
-    Success,
+    Success = 0,
 
     /// <summary>
     /// The import requires confirmation of overwrite data which otherwise would be overwritten.
     /// </summary>
-    OverwriteConfirmationRequired,
+    OverwriteConfirmationRequired = 1,
 
     /// <summary>
     /// The import was not possible because a part of the data was already locked, for example.
     /// </summary>
-    DataTransferIncomplete,
+    DataTransferIncomplete = 2,
 
     /// <summary>
     /// The import requires the resolution of a conflict caused by a relation between the project objects...
     /// </summary>
-    ConflictResolvingRequired,
+    ConflictResolvingRequired = 3,
 
     /// <summary>
     /// ... but no valid relation was found (for instance, the relation could not be established on the currently available data).
     /// </summary>
-    Error,
+    Error = 4,
 
     /// <summary>
     /// An non-unique materials mapping returned non-unique results that the user would have to select from more than one possibility.
     /// </summary>
-    MaterialMappingNonUnique,
+    MaterialMappingNonUnique = 5,
 
     /// <summary>
     /// A non-unique practice mapping returned non-unique results that the user would have to select from more than one possibility.
     /// </summary>
-    PracticeMappingNonUnique
+    PracticeMappingNonUnique = 6
 }

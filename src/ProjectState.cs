@@ -13,20 +13,20 @@ public enum ProjectState
     /// <summary>
     /// No alert was triggered before the import, or no vital information is provided.
     /// </summary>
-    Undefined,
+    Undefined = 0,
 
     /// <summary>
     /// Alert about a completely new import.
     /// </summary>
-    New, 
+    New = 1,
 
     /// <summary>
     /// Alert about a project update.
     /// </summary>
-    Updated,
+    Updated = 2,
 
     /// <summary>
     /// Alert about changes to existing cases and introduction of new cases in an existing project.
     /// </summary>
-    CaseNews,
+    CaseNews = 3,
 }

@@ -13,7 +13,6 @@ using SylaNex.Base.WorkParameters.Model.Materials;
 using SylaNex.DataAccess.Model;
 using SylaNex.DentalObjects;
 using SylaNex.DentalObjects.Converters;
-using SylaNex.DentalObjects.TreeView;
 using SylaNex.DentalObjects.Utils;
 using SylaNex.Import.Common.Model.Constructions;
 

@@ -1,7 +1,5 @@
 using DentalConfig;
-using DentalConfig.BaseClasses;
 using DentalConfig.Theming;
-using DentalConfig.ViewModel.WorkParams.Works;
 using SylaNex.Import.Common.Model.Preferences;
 using SylaNex.Import.Common.ViewModels;
 using System;

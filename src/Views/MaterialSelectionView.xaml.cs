@@ -1,7 +1,6 @@
 using DentalConfig;
 using DentalConfig.Resources.Translation;
 using DentalConfig.Utils;
-using SylaNex.Base.WorkParameters.Model.Constructions;
 using SylaNex.Base.WorkParameters.Model.Materials;
 using SylaNex.DataAccess.Model;
 using SylaNex.DentalObjects;

@@ -33,8 +33,9 @@ public class BridgeConstruction : Construction
         get
         {
             // ADA numbers compare numerically. For FDI, the comparison of the extended numbers is
-            // inverted when the first tooth's quadrant (FdiId / 10) is even. For example, 21 and
-            // 46 invert the order, while 11 keeps it.
+            // inverted when the first tooth's quadrant (FdiId / 10) is odd, so the teeth of a
+            // quadrant follow the arch as ADA numbers do. For example, 11 and 36 invert the order,
+            // while 21 keeps it.
             var comparer = Comparer<ToothConstruction>.Create(Config.ApplicationSettings.DentalNotation == DentalNotation.ADA
                 ? (t1, t2) => t1.AdaId.CompareTo(t2.AdaId)
                 : (t1, t2) => ((t1.FdiId / 10) % 2 == 0 ? 1 : -1) * exoScanManager.ToothServices.TOOTH_NUMBER_TO_EXTENDED(t1.FdiId).CompareTo(exoScanManager.ToothServices.TOOTH_NUMBER_TO_EXTENDED(t2.FdiId)));

@@ -26,7 +26,7 @@ public class ConstructionContainer
     /// Source materials are grouped by Name, compared without regard to case.
     /// </summary>
     private readonly Dictionary<IMaterial, ConstructionGroup> _groups = new(EqualityComparer<IMaterial>.Create((m1, m2) => string.Equals(m1.Name, m2.Name, StringComparison.InvariantCultureIgnoreCase),
-        m => m.Name.GetHashCode()));
+        m => StringComparer.InvariantCultureIgnoreCase.GetHashCode(m.Name)));
 
     /// <summary>
     /// Gets or sets whether to suggest persisting the selected material mappings for later imports if <see 

@@ -113,6 +113,15 @@ public class PreferenceTests : IDisposable
         ((MaterialFilterReadViewModel)viewModel.MaterialFilterDetails).ClearCommand.Execute(null);
         Assert.False(viewModel.IsPreferredMaterialFilterSpecified);
         Assert.False(Assert.IsType<MaterialFilterReadViewModel>(viewModel.MaterialFilterDetails).IsMaterialFilterSet);
+
+        ((MaterialFilterReadViewModel)viewModel.MaterialFilterDetails).EditCommand.Execute(null);
+        write = Assert.IsType<MaterialFilterWriteViewModel>(viewModel.MaterialFilterDetails);
+        Assert.False(write.ConfirmCommand.CanExecute(null));
+        var canExecuteChanges = 0;
+        write.ConfirmCommand.CanExecuteChanged += (_, _) => canExecuteChanges++;
+        write.SelectedFilter = Milled;
+        Assert.Equal(1, canExecuteChanges);
+        Assert.True(write.ConfirmCommand.CanExecute(null));
     }
 
     [Fact]

@@ -35,7 +35,14 @@ namespace SylaNex.Import.Common.ViewModels
     {
       get { return _selectedFilter; }
       // Set raises PropertyChanged only when the value actually changes.
-      set { Set(() => SelectedFilter, ref _selectedFilter, value); }
+      // The constructor sets it before ConfirmCommand exists.
+      set
+      {
+        if (Set(() => SelectedFilter, ref _selectedFilter, value))
+        {
+          ((RelayCommand)ConfirmCommand)?.RaiseCanExecuteChanged();
+        }
+      }
     }
 
     public ICommand ConfirmCommand { get; private set;}

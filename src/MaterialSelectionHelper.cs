@@ -41,9 +41,10 @@ namespace SylaNex.Import.Common
 
             window.Owner = Application.Current.MainWindow;
             window.WindowStartupLocation = WindowStartupLocation.CenterScreen;
-            // Blocks until the dialog closes. The view itself then holds the chosen materials.
+            // Blocks until the dialog closes. The view then holds the chosen materials; a dialog
+            // closed without OK gives null.
             window.ShowDialog();
-            return view;
+            return ((IMaterialSelection)view).IsSelectionDone ? view : null;
         }
     }
 }

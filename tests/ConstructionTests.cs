@@ -52,6 +52,13 @@ public class ConstructionTests
             Config.ApplicationSettings.DentalNotation = DentalNotation.FDI;
         }
         Assert.True(container.MaterialSelectionRequired);
+
+        var acrossTheMidline = new BridgeConstruction();
+        foreach (var adaId in new[] { 9, 8, 7 })
+        {
+            acrossTheMidline.AddTooth(new ToothConstruction(adaId, "Crown"));
+        }
+        Assert.Equal("12-21", acrossTheMidline.Name);
     }
 
     [Fact]

@@ -65,6 +65,11 @@ public class PreferenceTests : IDisposable
         Assert.NotSame(cache, abutmentCache);
         Assert.False(abutmentCache.IsMaterialFilterRequired);
         Assert.Null(abutmentCache.PreferredMaterialFilter);
+
+        var unreadable = CreateWorkParams();
+        var directory = Directory.CreateDirectory(Path.GetDirectoryName(ApplicationPaths.CurrentImportSettingsPath)!);
+        File.WriteAllText(Path.Join(directory.FullName, $"TreatmentImport-MaterialPreferences.{unreadable.HistoryId}.xml"), "not XML");
+        Assert.Equal("Zirconia", manager.GetForWorkParamsInfo(unreadable).PreferredMaterialFilter);
     }
 
     [Fact]
@@ -100,7 +105,11 @@ public class PreferenceTests : IDisposable
         var write = Assert.IsType<MaterialFilterWriteViewModel>(viewModel.MaterialFilterDetails);
         Assert.Same(Zirconia, write.SelectedFilter);
         write.SelectedFilter = Milled;
+        var changedProperties = new List<string?>();
+        viewModel.PropertyChanged += (_, e) => changedProperties.Add(e.PropertyName);
         write.ConfirmCommand.Execute(null);
+        Assert.Contains(nameof(viewModel.PreferredMaterialFilter), changedProperties);
+        Assert.Contains(nameof(viewModel.IsPreferredMaterialFilterSpecified), changedProperties);
         Assert.Equal("Milled", viewModel.Cache.PreferredMaterialFilter);
         Assert.Equal("Milled", Assert.IsType<MaterialFilterReadViewModel>(viewModel.MaterialFilterDetails).CurrentMaterialFilterKeyword);
 

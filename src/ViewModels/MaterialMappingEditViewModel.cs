@@ -209,10 +209,9 @@ public class MaterialMappingEditViewModel : ViewModelBase
     /// </param>
     private Material GetSelectedMaterial(bool enableClassMatch)
     {
-        // The first material matching either way wins, so list order decides. A same-class
-        // material earlier in the list is taken before a later exact match.
-        return this._applicableMaterials.FirstOrDefault(x => x.ShortName == Model.TargetName ||
-                                                            (enableClassMatch && GetMaterialClass(x.ShortName) == GetMaterialClass(Model.TargetName)));
+        // An exact match anywhere in the list wins over an earlier same-class material.
+        return this._applicableMaterials.FirstOrDefault(x => x.ShortName == Model.TargetName) ??
+               this._applicableMaterials.FirstOrDefault(x => enableClassMatch && GetMaterialClass(x.ShortName) == GetMaterialClass(Model.TargetName));
     }
 
     /// <summary>

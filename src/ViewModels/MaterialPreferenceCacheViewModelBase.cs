@@ -147,6 +147,8 @@ public abstract class MaterialPreferenceCacheViewModelBase : ViewModelBase, IMat
     {
         string keyword = selectedFilter.Keyword;
         Cache.PreferredMaterialFilter = keyword;
+        RaisePropertyChanged(() => PreferredMaterialFilter);
+        RaisePropertyChanged(() => IsPreferredMaterialFilterSpecified);
         _cacheManager.Persist(Cache);
         MaterialFilterDetails = new MaterialFilterReadViewModel(keyword, this, _materialFilterDefinition);
     }
@@ -172,7 +174,7 @@ public abstract class MaterialPreferenceCacheViewModelBase : ViewModelBase, IMat
         // between an imported material and a work parameter material.
         var viewModel = new MaterialMappingEditViewModel(
             parameter.Model,
-            _materialFilterDefinition.MaterialFilterList,
+            _materialFilterDefinition?.MaterialFilterList ?? [],
             LoadMaterials(),
             IsMaterialFilterRequired);
 

@@ -333,7 +333,7 @@ namespace SylaNex.Import.Common.Views
                 }
             }
 
-            AvailableMaterials = SortMaterials(materialList, wpInfo);
+            AvailableMaterials = SortMaterials(materialList ?? [], wpInfo);
 
             // With a single material it is preselected, no preference is saved and the whole panel
             // is hidden.

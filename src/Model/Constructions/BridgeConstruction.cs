@@ -32,13 +32,12 @@ public class BridgeConstruction : Construction
     {
         get
         {
-            // ADA numbers compare numerically. For FDI, the comparison of the extended numbers is
-            // inverted when the first tooth's quadrant (FdiId / 10) is odd, so the teeth of a
-            // quadrant follow the arch as ADA numbers do. For example, 11 and 36 invert the order,
-            // while 21 keeps it.
+            // ADA numbers compare numerically. For FDI, each tooth's extended number is negated
+            // when its quadrant (FdiId / 10) is odd, so the teeth follow the arch as ADA numbers
+            // do, also across the midline. For example, 12, 11 and 21 give -12, -11 and 21.
             var comparer = Comparer<ToothConstruction>.Create(Config.ApplicationSettings.DentalNotation == DentalNotation.ADA
                 ? (t1, t2) => t1.AdaId.CompareTo(t2.AdaId)
-                : (t1, t2) => ((t1.FdiId / 10) % 2 == 0 ? 1 : -1) * exoScanManager.ToothServices.TOOTH_NUMBER_TO_EXTENDED(t1.FdiId).CompareTo(exoScanManager.ToothServices.TOOTH_NUMBER_TO_EXTENDED(t2.FdiId)));
+                : (t1, t2) => (((t1.FdiId / 10) % 2 == 0 ? 1 : -1) * exoScanManager.ToothServices.TOOTH_NUMBER_TO_EXTENDED(t1.FdiId)).CompareTo(((t2.FdiId / 10) % 2 == 0 ? 1 : -1) * exoScanManager.ToothServices.TOOTH_NUMBER_TO_EXTENDED(t2.FdiId)));
             // The bridge needs at least one tooth. With none, Min returns null and reading FdiId
             // throws.
             return $"{I18nProvider.GetToothNumberForDisplay(_teeth.Min(comparer)!.FdiId)}-{I18nProvider.GetToothNumberForDisplay(_teeth.Max(comparer)!.FdiId)}";

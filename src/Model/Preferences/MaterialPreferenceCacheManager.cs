@@ -90,10 +90,11 @@ public class MaterialPreferenceCacheManager
                         cache.FileName = filePath; // might be incorrect if the app was reinstalled on a different disk or to a different directory
                     }
                 }
-                else
+                if (cache is null)
                 {
-                    // A new cache requires a material filter unless this import handles abutment
-                    // materials. It is only held in memory until Persist is called.
+                    // Without a file, or when it fails to deserialize, a new cache is built. It
+                    // requires a material filter unless this import handles abutment materials. It
+                    // is only held in memory until Persist is called, which replaces the file.
                     cache = new MaterialPreferenceCache { WorkParamsUri = workParamsInfo.ToUriString(), IsMaterialFilterRequired = !IsAbutmentMaterialImport };
                 }
                 _caches.Add(workParamsId, cache!);
@@ -133,6 +134,7 @@ public class MaterialPreferenceCacheManager
             // previous entry stays.
             if (DelegateHelper.ExecuteActionUntilCompleteOrTriesExceeded(() => XmlHelper.SerializeToXml(fileName, cache), description: "Persist").Success)
             {
+                cache.FileName = fileName;
                 _caches[cache.Id] = cache;
             }
         }
@@ -161,9 +163,8 @@ public class MaterialPreferenceCacheManager
                 }
             }
 
-            // This is the dictionary's live value collection, not a copy, so later loads and
-            // persists change what the caller sees.
-            return _caches.Values;
+            // A copy, so later loads and persists don't change what the caller enumerates.
+            return _caches.Values.ToList();
         }
     }
 
@@ -176,7 +177,7 @@ public class MaterialPreferenceCacheManager
         {
             try
             {
-                // FileName is set only when a cache is read from disk; Persist does not set it.
+                // FileName is set when a cache is read from disk or persisted.
                 var filename = cache.FileName;
                 if (File.Exists(filename)
                     && DelegateHelper.ExecuteActionUntilCompleteOrTriesExceeded(() => File.Delete(filename), description: "Delete").Success)

@@ -211,7 +211,7 @@ public class MaterialMappingEditViewModel : ViewModelBase
     {
         // An exact match anywhere in the list wins over an earlier same-class material.
         return this._applicableMaterials.FirstOrDefault(x => x.ShortName == Model.TargetName) ??
-               this._applicableMaterials.FirstOrDefault(x => enableClassMatch && GetMaterialClass(x.ShortName) == GetMaterialClass(Model.TargetName));
+               (enableClassMatch ? this._applicableMaterials.FirstOrDefault(x => GetMaterialClass(x.ShortName) == GetMaterialClass(Model.TargetName)) : null);
     }
 
     /// <summary>

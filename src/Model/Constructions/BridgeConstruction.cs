@@ -35,9 +35,10 @@ public class BridgeConstruction : Construction
             // ADA numbers compare numerically. For FDI, each tooth's extended number is negated
             // when its quadrant (FdiId / 10) is odd, so the teeth follow the arch as ADA numbers
             // do, also across the midline. For example, 12, 11 and 21 give -12, -11 and 21.
+            static int FdiArchOrder(ToothConstruction t) => ((t.FdiId / 10) % 2 == 0 ? 1 : -1) * exoScanManager.ToothServices.TOOTH_NUMBER_TO_EXTENDED(t.FdiId);
             var comparer = Comparer<ToothConstruction>.Create(Config.ApplicationSettings.DentalNotation == DentalNotation.ADA
                 ? (t1, t2) => t1.AdaId.CompareTo(t2.AdaId)
-                : (t1, t2) => (((t1.FdiId / 10) % 2 == 0 ? 1 : -1) * exoScanManager.ToothServices.TOOTH_NUMBER_TO_EXTENDED(t1.FdiId)).CompareTo(((t2.FdiId / 10) % 2 == 0 ? 1 : -1) * exoScanManager.ToothServices.TOOTH_NUMBER_TO_EXTENDED(t2.FdiId)));
+                : (t1, t2) => FdiArchOrder(t1).CompareTo(FdiArchOrder(t2)));
             // The bridge needs at least one tooth. With none, Min returns null and reading FdiId
             // throws.
             return $"{I18nProvider.GetToothNumberForDisplay(_teeth.Min(comparer)!.FdiId)}-{I18nProvider.GetToothNumberForDisplay(_teeth.Max(comparer)!.FdiId)}";

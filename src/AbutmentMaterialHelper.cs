@@ -22,10 +22,10 @@ namespace SylaNex.Import.Common
         {
             // A missing or non-textual "ImplantType" means implant restorations are not
             // configured.
-            if (!(daoFactory.WorkParameterDAO.GetItem("ImplantType") is TextualParameter impolantTypeParam))
+            if (!(daoFactory.WorkParameterDAO.GetItem("ImplantType") is TextualParameter implantTypeParam))
                 throw new Exception(ConfigBase.Translation["ScanImportCommon.RestorationTypeImplantBasedNotSupported"]);
 
-            var materialAbutmentParam = impolantTypeParam.FindDependentParamById("MaterialAbutment");
+            var materialAbutmentParam = implantTypeParam.FindDependentParamById("MaterialAbutment");
             // Only the value list tied to "CustomAbutment" is used. The first match wins, and the
             // result is null when the parameter or the reference is missing.
             var materialAbutmentValues = materialAbutmentParam?.DependentValues.Where(dv => dv.ValueReference == "CustomAbutment").Select(a => a.ValueList).FirstOrDefault();

@@ -17,7 +17,7 @@ namespace SylaNex.Import.Common
             // Any imported date is overwritten with the current local time.
             treatment.Date = DateTime.Now;
             ImportTreatmentParameters(treatment, treatmentParameters);
-            ImportCustomInfoFileds(treatment, customInfoFields);
+            ImportCustomInfoFields(treatment, customInfoFields);
         }
 
         private static void ImportTreatmentParameters(Treatment treatment, IEnumerable<TextualTreatmentParameter> treatmentParameters)
@@ -48,7 +48,7 @@ namespace SylaNex.Import.Common
                 }
             }
         }
-        private static void ImportCustomInfoFileds(Treatment treatment, IEnumerable<JobCustomInfoField> customInfoFields)
+        private static void ImportCustomInfoFields(Treatment treatment, IEnumerable<JobCustomInfoField> customInfoFields)
         {
             if (treatment is null || customInfoFields is null)
             {

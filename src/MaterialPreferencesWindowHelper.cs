@@ -30,7 +30,7 @@ namespace SylaNex.Import.Common
                 Window = window,
                 Content = backUpContent,
                 Title = window?.Title,
-                DisableTrueButton = window?.ShowCloseButton
+                ShowCloseButton = window?.ShowCloseButton
             };
             
             if (window is not null)
@@ -64,7 +64,7 @@ namespace SylaNex.Import.Common
                 if (backup.Window is not null)
                 {
                     window.Title = backup.Title;
-                    window.ShowCloseButton = backup.DisableTrueButton.Value;
+                    window.ShowCloseButton = backup.ShowCloseButton.Value;
                 }
                 view.Closing -= onViewClosing;
             }

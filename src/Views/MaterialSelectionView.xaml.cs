@@ -31,7 +31,7 @@ namespace SylaNex.Import.Common.Views
         /// One view per construction group. It drives the OK state, the validation and the returned
         /// mapping.
         /// </summary>
-        private readonly Dictionary<ConstructionGroup, ConstructionView> _cache = new Dictionary<ConstructionGroup, ConstructionView>();
+        private readonly Dictionary<ConstructionGroup, ConstructionView> _constructionViews = new Dictionary<ConstructionGroup, ConstructionView>();
 
         /// <summary>
         /// Initializes a new instance of the <see cref="MaterialSelectionView"/> class for sepecifying the interface.
@@ -80,7 +80,7 @@ namespace SylaNex.Import.Common.Views
                 view.PropertyChanged += OnConstructionViewPropertyChanged;
                 spMaterialSelectionContainer.Children.Add(view);
 
-                _cache.Add(group, view);
+                _constructionViews.Add(group, view);
             }
 
             // Sets the initial OK state before any view raises a change; the handler ignores its
@@ -125,7 +125,7 @@ namespace SylaNex.Import.Common.Views
         private void OnConstructionViewPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // OK is enabled only while every group has a selected material.
-            bOk.IsEnabled = !_cache.Any(i => i.Value.SelectedMaterial == null);
+            bOk.IsEnabled = !_constructionViews.Any(i => i.Value.SelectedMaterial == null);
         }
 
         bool IMaterialSelection.IsSelectionDone => _isSelectionDone;
@@ -136,7 +136,7 @@ namespace SylaNex.Import.Common.Views
         {
             Dictionary<ConstructionGroup, MaterialMappingPreferences> dict = new Dictionary<ConstructionGroup, MaterialMappingPreferences>();
 
-            foreach (var item in _cache)
+            foreach (var item in _constructionViews)
             {
                 var view = item.Value;
                 // Preference flags and the filter are kept only when the view allowed user
@@ -156,7 +156,7 @@ namespace SylaNex.Import.Common.Views
         {
             // IsValidSelection is checked separately from the enabled OK button. On failure the
             // dialog stays open.
-            if (_cache.Values.Any(x => !x.IsValidSelection))
+            if (_constructionViews.Values.Any(x => !x.IsValidSelection))
             {
                 SolverenMessageBox.Show(ConfigBase.Translation["ScanImportCommon.MaterialSelection.ChooseMaterial"], ConfigBase.Translation["Warning"]);
                 return;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Media;
 using SylaNex.Base.WorkParameters.DAO;
 using SylaNex.Base.WorkParameters.Model.Materials;
 using SylaNex.Base.WorkParameters.Model.Treatment.Parameters;
@@ -60,8 +59,8 @@ namespace SylaNex.Import.Common
                         DisplayName = ConfigBase.Translation.GetBestTranslationOrLast(
                             $"{materialShortName}.MaterialDescription",
                             materialShortName),
-                        BitmapImage = (ImageSource)(materialImage?.GetDecodedBase64ContentAsBitmapImage()
-                                    ?? MaterialImage.NoImage),
+                        BitmapImage = materialImage?.GetDecodedBase64ContentAsBitmapImage()
+                                    ?? MaterialImage.NoImage,
                         ImageName = imageName,
                         MaterialImage = materialImage
                     };

@@ -49,10 +49,8 @@ namespace SylaNex.Import.Common
             view.Width = backUpContent.ActualWidth;
             view.Height = backUpContent.ActualHeight;
             
-            // Kept in a variable so the handler can detach itself and run once per opening.
-            Action<FrameworkElement> onViewClosing = null;
-            onViewClosing = Closing;
-            view.Closing += onViewClosing;
+            // The handler detaches itself, so it runs once per opening.
+            view.Closing += Closing;
             
             parent.Content = view;
 
@@ -66,7 +64,7 @@ namespace SylaNex.Import.Common
                     window.Title = backup.Title;
                     window.ShowCloseButton = backup.ShowCloseButton.Value;
                 }
-                view.Closing -= onViewClosing;
+                view.Closing -= Closing;
             }
         }
     }

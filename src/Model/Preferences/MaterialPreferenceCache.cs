@@ -59,8 +59,7 @@ public class MaterialPreferenceCache
     {
         get
         {
-            List<MaterialPreference> preferences = _preferences;
-            return PreferredMaterialFilterSpecified || (preferences != null && _preferences.Count > 0);
+            return PreferredMaterialFilterSpecified || (_preferences != null && _preferences.Count > 0);
         }
     }
 
